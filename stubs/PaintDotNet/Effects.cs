@@ -1,5 +1,4 @@
-// A plain stand-in for Paint.NET's plug-in API (namespace PaintDotNet.Effects), written from what
-// Rotate/Zoom+ calls, with the few public members a host uses to drive an effect. Paint.NET itself is not rebuilt.
+// A plain stand-in for Paint.NET's plug-in API (PaintDotNet.Effects), from what the plug-in and the example call.
 using System;
 using System.Drawing;
 using PaintDotNet.IndirectUI;
@@ -10,7 +9,6 @@ namespace PaintDotNet.Effects
     [Flags]
     public enum EffectFlags
     {
-        None = 0,
         Configurable = 1
     }
 
@@ -23,10 +21,7 @@ namespace PaintDotNet.Effects
     {
         private readonly PropertyCollection properties;
 
-        public PropertyBasedEffectConfigToken(PropertyCollection properties)
-        {
-            this.properties = properties;
-        }
+        public PropertyBasedEffectConfigToken(PropertyCollection properties) => this.properties = properties;
 
         public T GetProperty<T>(object propertyName) where T : Property => (T)properties[propertyName];
     }

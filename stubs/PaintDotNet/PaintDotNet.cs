@@ -1,5 +1,4 @@
-// A plain stand-in for Paint.NET's plug-in API (namespace PaintDotNet), written from what
-// Rotate/Zoom+ and the example host call. Paint.NET itself is not rebuilt.
+// A plain stand-in for Paint.NET's plug-in API (PaintDotNet), from what the plug-in and the example call.
 using System;
 using System.Drawing;
 
@@ -14,13 +13,9 @@ namespace PaintDotNet
         Uri WebsiteUri { get; }
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
     public sealed class PluginSupportInfoAttribute : Attribute
     {
-        public PluginSupportInfoAttribute(Type pluginSupportInfoProvider)
-        {
-            PluginSupportInfoProvider = pluginSupportInfoProvider;
-        }
+        public PluginSupportInfoAttribute(Type pluginSupportInfoProvider) => PluginSupportInfoProvider = pluginSupportInfoProvider;
 
         public Type PluginSupportInfoProvider { get; }
         public string DisplayName { get; set; }
@@ -28,20 +23,14 @@ namespace PaintDotNet
 
     public struct ColorBgra
     {
-        public byte B;
-        public byte G;
-        public byte R;
-        public byte A;
+        public byte B, G, R, A;
     }
 
     public class Surface
     {
         private readonly ColorBgra[,] pixels;
 
-        public Surface(int width, int height)
-        {
-            pixels = new ColorBgra[height, width];
-        }
+        public Surface(int width, int height) => pixels = new ColorBgra[height, width];
 
         public Rectangle Bounds => new Rectangle(0, 0, pixels.GetLength(1), pixels.GetLength(0));
 
@@ -52,25 +41,19 @@ namespace PaintDotNet
         }
     }
 
-    // A selection made of one rectangle.
+    // A selection of one rectangle.
     public class PdnRegion
     {
         private readonly Rectangle bounds;
 
-        public PdnRegion(Rectangle bounds)
-        {
-            this.bounds = bounds;
-        }
+        public PdnRegion(Rectangle bounds) => this.bounds = bounds;
 
         public Rectangle GetBoundsInt() => bounds;
     }
 
     public class RenderArgs
     {
-        public RenderArgs(Surface surface)
-        {
-            Surface = surface;
-        }
+        public RenderArgs(Surface surface) => Surface = surface;
 
         public Surface Surface { get; }
     }

@@ -1,5 +1,4 @@
-// A plain stand-in for Paint.NET's plug-in API (namespace PaintDotNet.PropertySystem), written from what
-// Rotate/Zoom+ and the example host call. Paint.NET itself is not rebuilt.
+// A plain stand-in for Paint.NET's plug-in API (PaintDotNet.PropertySystem), from what the plug-in and the example call.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,7 +25,7 @@ namespace PaintDotNet.PropertySystem
             set
             {
                 if (!IsAllowed(value))
-                    throw new ArgumentOutOfRangeException(Name, value, "not allowed for " + Name);
+                    throw new ArgumentOutOfRangeException(Name);
                 this.value = value;
             }
         }
@@ -66,12 +65,7 @@ namespace PaintDotNet.PropertySystem
         public object[] ValueChoices { get; }
 
         public static StaticListChoiceProperty CreateForEnum<TEnum>(object name, TEnum defaultValue, bool sortValueNames)
-        {
-            object[] choices = Enum.GetValues(typeof(TEnum)).Cast<object>().ToArray();
-            if (sortValueNames)
-                Array.Sort(choices, (a, b) => string.CompareOrdinal(a.ToString(), b.ToString()));
-            return new StaticListChoiceProperty(name, defaultValue, choices);
-        }
+            => new StaticListChoiceProperty(name, defaultValue, Enum.GetValues(typeof(TEnum)).Cast<object>().ToArray());
 
         protected override bool IsAllowed(object value) => Array.IndexOf(ValueChoices, value) >= 0;
     }
@@ -80,10 +74,7 @@ namespace PaintDotNet.PropertySystem
     {
         private readonly List<Property> properties;
 
-        public PropertyCollection(IEnumerable<Property> properties)
-        {
-            this.properties = properties.ToList();
-        }
+        public PropertyCollection(IEnumerable<Property> properties) => this.properties = properties.ToList();
 
         public Property this[object name] => properties.Single(p => p.Name == name.ToString());
 
