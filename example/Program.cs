@@ -47,8 +47,8 @@ public static class Program
             PropertyControlInfo control = ui.FindControlForPropertyName(p.Name);
             string range = p is DoubleProperty number ? $"[{number.MinValue}, {number.MaxValue}]"
                 : string.Join(", ", ((StaticListChoiceProperty)p).ValueChoices.Select((v, n) => $"{n} {control.ValueDisplayNames[v]}"));
-            Console.WriteLine($"  {Label(ui, p)}: {Shown(control, p.Value)} in {range}, default {Shown(control, p.DefaultValue)}; "
-                + string.Join(", ", control.ControlValues.Skip(1).Select(c => $"{c.Key} {c.Value}")));
+            Console.WriteLine($"  {Label(ui, p)}: {Shown(control, p.Value)} in {range}, default {Shown(control, p.DefaultValue)}"
+                + string.Concat(control.ControlValues.Where(c => c.Key != ControlInfoPropertyNames.DisplayName).Select(c => $"; {c.Key} {c.Value}")));
         }
         if (args.Length < 2)
         {
