@@ -37,10 +37,10 @@ namespace Rotate_ZoomEffect
 			Amount3Option3
         }
         
-        private double Amount1 = 1.0; // [0,16] Масштаб
-        private double Amount2; // [-180,180] Угол поворота
-        private byte Amount3; // [0,2] Дискретизация
-        private double Amount4 = 0.75; // [0,2] Резкость
+        private double Scale = 1.0; // [0,16] Масштаб
+        private double Rotation; // [-180,180] Угол поворота
+        private byte Resampling; // [0,2] Дискретизация
+        private double Sharpness = 0.75; // [0,2] Резкость
 
         public Rotate_ZoomEffectPlugin()
             : base(Rotate_ZoomEffectPlugin.StaticName, Rotate_ZoomEffectPlugin.StaticIcon, SubmenuNames.Distort, EffectFlags.Configurable)
@@ -83,10 +83,10 @@ namespace Rotate_ZoomEffect
         
         protected override void OnSetRenderInfo(PropertyBasedEffectConfigToken newToken, RenderArgs dstArgs, RenderArgs srcArgs)
         {
-            Amount1 = newToken.GetProperty<DoubleProperty>(PropertyNames.Amount1).Value;
-            Amount2 = newToken.GetProperty<DoubleProperty>(PropertyNames.Amount2).Value;
-            Amount3 = (byte)((Amount3Options)newToken.GetProperty<StaticListChoiceProperty>(PropertyNames.Amount3).Value);
-            Amount4 = newToken.GetProperty<DoubleProperty>(PropertyNames.Amount4).Value;
+            Scale = newToken.GetProperty<DoubleProperty>(PropertyNames.Amount1).Value;
+            Rotation = newToken.GetProperty<DoubleProperty>(PropertyNames.Amount2).Value;
+            Resampling = (byte)((Amount3Options)newToken.GetProperty<StaticListChoiceProperty>(PropertyNames.Amount3).Value);
+            Sharpness = newToken.GetProperty<DoubleProperty>(PropertyNames.Amount4).Value;
             base.OnSetRenderInfo(newToken, dstArgs, srcArgs);
         }
         
@@ -115,10 +115,10 @@ namespace Rotate_ZoomEffect
 			centervalx = ((b.Right - b.Left) / 2) + b.Left;
             centervaly = ((b.Bottom - b.Top) / 2) + b.Top;
             
-            double some = Amount1;
-            double angle = Math.PI * Amount2 / 180;
+            double some = Scale;
+            double angle = Math.PI * Rotation / 180;
 			
-            double Aeffect = -Amount4;
+            double Aeffect = -Sharpness;
             double xb = 0, yb = 0; 
             double Ca = Aeffect + 2;
             double Cb = Aeffect + 3;
@@ -156,7 +156,7 @@ namespace Rotate_ZoomEffect
 					xb = ((dxx - centervalx) / some) + centervalx;
 					yb = ((dyy - centervaly) / some) + centervaly;
 					
-                    if (Amount3 == 0) //бикубический
+                    if (Resampling == 0) //бикубический
                     {
                         if(xb >= 0 && xb < Maxx && yb >= 0 && yb < Maxy)
                         {
@@ -209,7 +209,7 @@ namespace Rotate_ZoomEffect
                         else dst[sx, sy] = original;
                     }
                     
-                    if (Amount3 == 1) //билинейный
+                    if (Resampling == 1) //билинейный
                     {
                         if(xb >= 0 && xb < Maxx && yb >= 0 && yb < Maxy)
                         {
@@ -261,7 +261,7 @@ namespace Rotate_ZoomEffect
                         else dst[sx, sy] = original;
 					}
 					
-					if (Amount3 == 2) //ближайший соседний
+					if (Resampling == 2) //ближайший соседний
                     {
                         if(xb >= 0 && xb < Maxx && yb >= 0 && yb < Maxy)
                         {
