@@ -39,7 +39,7 @@ namespace Rotate_ZoomEffect
         
         private double Scale = 1.0; // [0,16] Масштаб
         private double Rotation; // [-180,180] Угол поворота
-        private byte Resampling; // [0,2] Дискретизация
+        private Amount3Options Resampling; // [0,2] Дискретизация
         private double Sharpness = 0.75; // [0,2] Резкость
 
         public Rotate_ZoomEffectPlugin()
@@ -85,7 +85,7 @@ namespace Rotate_ZoomEffect
         {
             Scale = newToken.GetProperty<DoubleProperty>(PropertyNames.Amount1).Value;
             Rotation = newToken.GetProperty<DoubleProperty>(PropertyNames.Amount2).Value;
-            Resampling = (byte)((Amount3Options)newToken.GetProperty<StaticListChoiceProperty>(PropertyNames.Amount3).Value);
+            Resampling = (Amount3Options)newToken.GetProperty<StaticListChoiceProperty>(PropertyNames.Amount3).Value;
             Sharpness = newToken.GetProperty<DoubleProperty>(PropertyNames.Amount4).Value;
             base.OnSetRenderInfo(newToken, dstArgs, srcArgs);
         }
@@ -156,7 +156,7 @@ namespace Rotate_ZoomEffect
 					xb = ((dxx - centervalx) / some) + centervalx;
 					yb = ((dyy - centervaly) / some) + centervaly;
 					
-                    if (Resampling == 0) //бикубический
+                    if (Resampling == Amount3Options.Amount3Option1) //бикубический
                     {
                         if(xb >= 0 && xb < Maxx && yb >= 0 && yb < Maxy)
                         {
@@ -209,7 +209,7 @@ namespace Rotate_ZoomEffect
                         else dst[sx, sy] = original;
                     }
                     
-                    if (Resampling == 1) //билинейный
+                    if (Resampling == Amount3Options.Amount3Option2) //билинейный
                     {
                         if(xb >= 0 && xb < Maxx && yb >= 0 && yb < Maxy)
                         {
@@ -261,7 +261,7 @@ namespace Rotate_ZoomEffect
                         else dst[sx, sy] = original;
 					}
 					
-					if (Resampling == 2) //ближайший соседний
+					if (Resampling == Amount3Options.Amount3Option3) //ближайший соседний
                     {
                         if(xb >= 0 && xb < Maxx && yb >= 0 && yb < Maxy)
                         {
