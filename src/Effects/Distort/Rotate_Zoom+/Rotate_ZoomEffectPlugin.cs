@@ -115,7 +115,6 @@ namespace Rotate_ZoomEffect
 			centervalx = ((b.Right - b.Left) / 2) + b.Left;
             centervaly = ((b.Bottom - b.Top) / 2) + b.Top;
             
-            double some = Scale;
             double angle = Math.PI * Rotation / 180;
 			
             double Aeffect = -Sharpness;
@@ -138,8 +137,7 @@ namespace Rotate_ZoomEffect
 			Maxx = dst.Bounds.Right;
             Maxy = dst.Bounds.Bottom;
             
-			ColorBgra backcolor = EnvironmentParameters.PrimaryColor;
-            ColorBgra original = backcolor;
+			ColorBgra original = EnvironmentParameters.PrimaryColor;
             original.A = 0; // фон
             
 			for(sy = rect.Top; sy < rect.Bottom; sy++)
@@ -153,8 +151,8 @@ namespace Rotate_ZoomEffect
 				{
 					dxx = ((sx - centervalx) * Math.Cos(angle)) - ((sy - centervaly) * Math.Sin(angle)) + centervalx;
 					dyy = ((sx - centervalx) * Math.Sin(angle)) + ((sy - centervaly) * Math.Cos(angle)) + centervaly;
-					xb = ((dxx - centervalx) / some) + centervalx;
-					yb = ((dyy - centervaly) / some) + centervaly;
+					xb = ((dxx - centervalx) / Scale) + centervalx;
+					yb = ((dyy - centervaly) / Scale) + centervaly;
 					
                     if (Resampling == Amount3Options.Amount3Option1) //бикубический
                     {
@@ -271,9 +269,7 @@ namespace Rotate_ZoomEffect
 							cy = (int) rry;
 							if (cx >= 0 && cx < Maxx && cy >= 0 && cy < Maxy)
 							{
-								ColorBgra C = src[cx, cy];
-								
-								dst[sx, sy] = C;
+								dst[sx, sy] = src[cx, cy];
 							}
 						}
                         else dst[sx, sy] = original;
