@@ -137,8 +137,8 @@ namespace Rotate_ZoomEffect
 			Maxx = dst.Bounds.Right;
             Maxy = dst.Bounds.Bottom;
             
-			ColorBgra original = EnvironmentParameters.PrimaryColor;
-            original.A = 0; // фон
+			ColorBgra background = EnvironmentParameters.PrimaryColor;
+            background.A = 0; // фон
             
 			for(sy = rect.Top; sy < rect.Bottom; sy++)
 				for(sx = rect.Left; sx < rect.Right; sx++)
@@ -204,7 +204,7 @@ namespace Rotate_ZoomEffect
 							C.B = (byte) B;
 							dst[sx, sy] = C;  
                         }
-                        else dst[sx, sy] = original;
+                        else dst[sx, sy] = background;
                     }
                     
                     if (Resampling == Amount3Options.Amount3Option2) //билинейный
@@ -256,7 +256,7 @@ namespace Rotate_ZoomEffect
 							
 							dst[sx, sy] = C;
 						}
-                        else dst[sx, sy] = original;
+                        else dst[sx, sy] = background;
 					}
 					
 					if (Resampling == Amount3Options.Amount3Option3) //ближайший соседний
@@ -272,7 +272,7 @@ namespace Rotate_ZoomEffect
 								dst[sx, sy] = src[cx, cy];
 							}
 						}
-                        else dst[sx, sy] = original;
+                        else dst[sx, sy] = background;
 					}
 				}
             }
